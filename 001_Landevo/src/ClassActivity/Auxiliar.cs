@@ -9,7 +9,6 @@ using Android.Widget;
 using Android.Net;
 using System.Net.Mail;
 using ClassLibrary.Gerenciar;
-using ClassLibrary.Gerenciar.Mensagem;
 using Android.Database;
 using Database = ClassLibrary.Dao.Database;
 using ClassLibrary.Model;

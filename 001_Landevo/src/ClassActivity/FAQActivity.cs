@@ -9,7 +9,6 @@ using Android.Widget;
 using Android.Support.V7.Widget;
 using Landevo.ClassActivity.Adapter;
 using Landevo.ClassActivity.Model;
-using Android.Support.V7.Widget.Helper;
 using Landevo;
 
 namespace Landevo.ClassActivity

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SharpRaven;
 using SharpRaven.Data;
-using SharpRaven.Logging;
 
 namespace ClassLibrary.Gerenciar
 {

@@ -2,9 +2,9 @@ using Android.OS;
 using System;
 
 
-namespace Landevo.ConstantesGlobals
+namespace ClassLibrary.Model
 {
-    class AndroidVersionName
+    class ModelAndroidName
     {
         public string Name()
         {
