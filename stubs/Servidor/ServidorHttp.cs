@@ -132,7 +132,7 @@ namespace Servidor
                 "/api/Condominio/Dados" => Usuario("NIU", (string)corpo["NIU"]) is JObject u
                     ? new JObject { ["Result"] = new JObject { ["Nome"] = u["Condominio"], ["Endereco"] = u["Endereco"] } }
                     : null,
-                "/api/Correspondencia/Detalhes/CodigoBarra" => Sessoes.ContainsValue((string)corpo["Token"] ?? "")
+                "/api/Correspondencia/Detalhes/CodigoBarra" => SessaoValida(Sessoes.FirstOrDefault(s => s.Value == (string)corpo["Token"]).Key, (string)corpo["Token"])
                     ? dados["Correspondencias"].FirstOrDefault(c => (string)c["Codigo"] == pedido.QueryString["codigo"]) is JToken c ? new JObject { ["Retorno"] = c } : null
                     : null,
                 "/Dominios/ListaDominios" => new JObject { ["Dominios"] = dados["Dominios"] },

@@ -305,8 +305,8 @@ namespace ClassLibrary.Gerenciar
         }
         /// <summary>
         /// Sends device details only when any of them, the push id or the NIU differs from the last
-        /// values stored, or when the last stored falha flag is false. Returns true only when that
-        /// send returned null.
+        /// values stored, or when the last stored falha flag is true, so a failed send is retried.
+        /// Returns true only when that send returned null.
         /// </summary>
         public async Task<bool> AndroidInfo(string NIU2, string servicehost, string pushid)
         {
@@ -337,9 +337,9 @@ namespace ClassLibrary.Gerenciar
             string prefNIU = prefs.GetString("NIU", padrao);
             bool preffalha = prefs.GetBoolean("falha", false);
 
-            // The !preffalha term makes the send happen whenever the previous attempt is recorded
-            // as successful. Because of it, the sending branch runs on most calls.
-            if (SO != prefso || versao != prefversao || preffabricante != fabricante || prefmodelo != modelo || prefversaoaparelho != versaoaparelho || prefpush != push || prefNIU != NIU || !preffalha)
+            // The preffalha term retries a send that the previous attempt recorded as failed; a
+            // successful one is not repeated while nothing changed.
+            if (SO != prefso || versao != prefversao || preffabricante != fabricante || prefmodelo != modelo || prefversaoaparelho != versaoaparelho || prefpush != push || prefNIU != NIU || preffalha)
             {
                 editor.PutString("SO", SO);
                 editor.PutString("versao", versao);
@@ -428,7 +428,7 @@ namespace ClassLibrary.Gerenciar
                  {
                    {"Token", mRetorno.Token}
                 };
-                TrackingService<ModelTracking.RetornoDTO> ts = new TrackingService<ModelTracking.RetornoDTO>("http://apicorrespondencia.portal.example/api/Correspondencia/Detalhes/CodigoBarra?codigo=7011");
+                TrackingService<ModelTracking.RetornoDTO> ts = new TrackingService<ModelTracking.RetornoDTO>(Constante.URL_TRACKING);
                 var result = await ts.Tracking(content);
                 if (result != null)
                 {
@@ -444,7 +444,7 @@ namespace ClassLibrary.Gerenciar
         /// </summary>
         public ModelDadosCondominio.ListaDominiosAthos ListaDominios()
         {
-            var urlListaDominios = "https://servicoacesso.portal.example/Dominios/ListaDominios";
+            var urlListaDominios = Constante.URL_LISTA_DOMINIOS;
 
             var resultado = new ConsumoApi().Request(urlListaDominios, RestSharp.Method.GET);
 
@@ -496,7 +496,7 @@ namespace ClassLibrary.Gerenciar
                     {"niu",niu}
                 };
                 AvalicaoService<bool> serv = new AvalicaoService<bool>(
-                    "https://avaliacaoapp.portal.example/api/avaliacao/confere");
+                    Constante.URL_CONFERE_AVALIACAO);
                 return await serv.Avaliar(content);
             }
             catch (Exception ex)
@@ -517,7 +517,7 @@ namespace ClassLibrary.Gerenciar
                 {"niu", niu}
             };
             AvalicaoService<ModelAvaliacao> serv = new AvalicaoService<ModelAvaliacao>(
-                "https://avaliacaoapp.portal.example/api/avaliacao/obtemStatus");
+                Constante.URL_OBTEM_AVALIACAO);
             return await serv.Avaliar(content);
         }
 
@@ -538,7 +538,7 @@ namespace ClassLibrary.Gerenciar
                     {"data", DateTime.Today }
                 };
                 AvalicaoService<bool> serv = new AvalicaoService<bool>(
-                    "https://avaliacaoapp.portal.example/api/avaliacao/modificar");
+                    Constante.URL_MODIFICAR_AVALIACAO);
                 await serv.Avaliar(content);
             }
             catch (Exception ex)
