@@ -29,7 +29,7 @@ namespace Landevo.ClassActivity
         private AuxiliarLib auxLib;
         private MainLib mainLib;
 
-        private string login = "login";
+        private string login = "Login";
         /// <summary>
         /// Holds the production hosts until btnAmbiente switches them. Only servicehost is sent
         /// with the recovery request.

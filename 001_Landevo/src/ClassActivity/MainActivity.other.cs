@@ -56,6 +56,7 @@ namespace Landevo.ClassActivity
             Window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);
             Init();
             GetPushID();
+            AutoLogar();
             // The permissions are requested after the token lookup, so Firebase setup does not
             // wait for the user to answer the permission dialog.
             CheckAndRequestPermissions(); // Call the permission check method
@@ -314,12 +315,13 @@ namespace Landevo.ClassActivity
 
         private async void AutoLogar()
         {
-            // Unlike Logar, this loop only waits and never rereads the token, so pushid changes
-            // here only if something else sets it.
+            // Like Logar, this rereads the token up to three times, 3 seconds apart, while it is
+            // still missing.
             while (pushid == null && tentativa < 3)
             {
                 tentativa++;
                 await Task.Delay(3000);
+                pushid = Firebase.Iid.FirebaseInstanceId.Instance.Token;
             }            
 
             try

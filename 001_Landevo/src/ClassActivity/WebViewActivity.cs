@@ -22,6 +22,8 @@ namespace Landevo.ClassActivity
             webView = FindViewById<WebView>(Resource.Id.webView);
             webView.SetWebViewClient(new ClienteWeb(this));
             webView.LoadUrl(Intent.GetStringExtra("URL"));
+            // The page is loading for a signed-in user: the rating prompt may show.
+            aux.AvaliarApp();
         }
 
         /// <summary>
