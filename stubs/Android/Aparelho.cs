@@ -333,7 +333,7 @@ namespace Dispositivo
             {
                 for (int i = 0; i < lista.Adaptador.ItemCount; i++)
                 {
-                    var linhaLista = lista.Adaptador.OnCreateViewHolder(lista, lista.Adaptador.GetItemViewType(i));
+                    var linhaLista = lista.Adaptador.OnCreateViewHolder(lista, 0);
                     lista.Adaptador.OnBindViewHolder(linhaLista, i);
                     tela.Append(margem + "  - " + string.Join(" | ", Textos(linhaLista.ItemView)) + "\n");
                 }

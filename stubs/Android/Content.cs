@@ -58,12 +58,10 @@ namespace Android.Content
 
         public Intent(string action, Android.Net.Uri uri)
         {
-            Acao = action;
             Dados = uri;
         }
 
         internal Type Classe { get; }
-        internal string Acao { get; }
         internal Android.Net.Uri Dados { get; }
         internal ActivityFlags Flags { get; private set; }
 

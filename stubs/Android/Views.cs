@@ -93,15 +93,7 @@ namespace Android.Views
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
-        public View Inflate(int resource, ViewGroup root, bool attachToRoot)
-        {
-            var view = Aparelho.Atual.Inflar(context, resource);
-            if (attachToRoot)
-            {
-                root.Filhos.Add(view);
-            }
-            return view;
-        }
+        public View Inflate(int resource, ViewGroup root, bool attachToRoot) => Aparelho.Atual.Inflar(context, resource);
     }
 }
 
@@ -209,8 +201,6 @@ namespace Android.Support.V7.Widget
         public abstract class Adapter : Java.Lang.Object
         {
             public abstract int ItemCount { get; }
-
-            public virtual int GetItemViewType(int position) => 0;
 
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
 
