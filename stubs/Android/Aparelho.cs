@@ -43,7 +43,7 @@ namespace Dispositivo
         public string Pacote { get; }
         public string Versao { get; }
         public HashSet<string> Instalados { get; }
-        public int ServicosPlay { get; set; } = Android.Gms.Common.ConnectionResult.Success;
+        public int ServicosPlay { get; } = Android.Gms.Common.ConnectionResult.Success;
         public string Token { get; }
 
         /// <summary>A device with the app of the given assembly installed; a new data folder is a new install.</summary>

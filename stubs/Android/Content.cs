@@ -183,7 +183,6 @@ namespace Android.Content.PM
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; internal set; }
         public string VersionName { get; internal set; }
     }
 
@@ -197,7 +196,7 @@ namespace Android.Content.PM
             {
                 throw new NameNotFoundException(packageName);
             }
-            return new PackageInfo { PackageName = packageName, VersionName = packageName == aparelho.Pacote ? aparelho.Versao : "1.0" };
+            return new PackageInfo { VersionName = packageName == aparelho.Pacote ? aparelho.Versao : "1.0" };
         }
 
         public class NameNotFoundException : Exception
