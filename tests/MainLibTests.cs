@@ -98,7 +98,7 @@ namespace Landevo.Tests
         public void EnvioErroChegaAoSentry()
         {
             new RavenClass(Constante.RAVENICONDOMINIO).EnvioErro(new InvalidOperationException("falha de teste"), new AuxiliarLib(Application.Context).ObtemDados());
-            Assert.Contains(a.Servidor.Erros, e => e.EndsWith("InvalidOperationException: falha de teste"));
+            Assert.Contains(a.Servidor.Erros, e => e.StartsWith("System.InvalidOperationException: falha de teste {") && e.Contains("\"Pacote\":\"com.landevo.app\""));
         }
     }
 }

@@ -94,6 +94,7 @@ namespace Android.Database
         bool MoveToFirst();
         int GetInt(int columnIndex);
         string GetString(int columnIndex);
+        void Close();
     }
 }
 
@@ -132,6 +133,8 @@ namespace Android.Database.Sqlite
 
         public void ExecSQL(string sql, Java.Lang.Object[] bindArgs) =>
             Executar(() => Comando(sql, bindArgs.Select(a => a?.ToString()).ToArray()).ExecuteNonQuery());
+
+        public void Close() => conexao.Close();
 
         public ICursor RawQuery(string sql, string[] selectionArgs)
         {
@@ -195,6 +198,11 @@ namespace Android.Database.Sqlite
 
             public string GetString(int columnIndex) =>
                 linhas[posicao][columnIndex] is DBNull ? null : Convert.ToString(linhas[posicao][columnIndex]);
+
+            /// <summary>The rows were read when the query ran, so nothing is left open.</summary>
+            public void Close()
+            {
+            }
         }
     }
 }

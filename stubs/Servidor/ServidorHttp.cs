@@ -189,9 +189,10 @@ namespace Servidor
         {
             foreach (var linha in envelope.Split('\n').Where(l => l.StartsWith("{")))
             {
-                foreach (var excecao in JObject.Parse(linha).SelectTokens("exception.values[*]"))
+                var evento = JObject.Parse(linha);
+                foreach (var excecao in evento.SelectTokens("exception.values[*]"))
                 {
-                    var erro = excecao["type"] + ": " + excecao["value"];
+                    var erro = excecao["type"] + ": " + excecao["value"] + " " + evento["extra"]?.ToString(Formatting.None);
                     Erros.Add(erro);
                     Console.WriteLine("[sentry] " + erro);
                 }

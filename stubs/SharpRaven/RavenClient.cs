@@ -1,6 +1,7 @@
 // Replacement of SharpRaven (not served here): the client and the event types that RavenClass uses,
 // handing each event on to the Sentry package's client for the DSN given.
 using System;
+using System.Collections;
 using SharpRaven.Data;
 
 namespace SharpRaven
@@ -22,14 +23,21 @@ namespace SharpRaven
             {
                 evento.Message = new Sentry.SentryMessage { Message = @event.Message.Mensagem, Params = @event.Message.Parametros };
             }
+            if (@event.Extra is IDictionary extra)
+            {
+                foreach (DictionaryEntry item in extra)
+                {
+                    evento.SetExtra(item.Key.ToString(), item.Value);
+                }
+            }
             using var cliente = new Sentry.SentryClient(opcoes);
             var id = cliente.CaptureEvent(evento);
             cliente.FlushAsync(TimeSpan.FromSeconds(5)).GetAwaiter().GetResult();
             return id.ToString();
         }
 
-        public string CaptureException(Exception exception, SentryMessage message, ErrorLevel level) =>
-            Capture(new SentryEvent(exception) { Message = message, Level = level });
+        public string CaptureException(Exception exception, SentryMessage message, ErrorLevel level, object extra = null) =>
+            Capture(new SentryEvent(exception) { Message = message, Level = level, Extra = extra });
     }
 }
 
@@ -45,6 +53,7 @@ namespace SharpRaven.Data
         public Exception Exception { get; }
         public SentryMessage Message { get; set; }
         public ErrorLevel Level { get; set; } = ErrorLevel.Error;
+        public object Extra { get; set; }
     }
 
     public class SentryMessage

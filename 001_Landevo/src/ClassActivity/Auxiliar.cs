@@ -181,6 +181,8 @@ namespace Landevo.ClassActivity
                 cur.MoveToFirst();
                 niu = cur.GetString(1);
             }
+            cur.Close();
+            db.sqldb.Close();
 
             bool avaliacaoInfo = await mainLib.ConfereAvaliacao(niu);
 

@@ -164,6 +164,7 @@ namespace ClassLibrary.Gerenciar
                     mRetorno.NIU = cursor.GetString(1);
                     mRetorno.Token = cursor.GetString(2);
                 }
+                cursor.Close();
                 // With no stored row the NIU stays null, so a missing session reports SEM_NIU
                 // before the connection is checked.
                 if (mRetorno.NIU == null || mRetorno.NIU == string.Empty)
@@ -290,6 +291,7 @@ namespace ClassLibrary.Gerenciar
             {
                 cursor.MoveToFirst();
                 mRetorno.NIU = cursor.GetString(1);
+                cursor.Close();
                 var content = new Dictionary<string, object>
                  {
                    {"NIU", mRetorno.NIU}
@@ -301,6 +303,7 @@ namespace ClassLibrary.Gerenciar
                     return result.Result;
                 }
             }
+            cursor.Close();
             return null;
         }
         /// <summary>
@@ -424,6 +427,7 @@ namespace ClassLibrary.Gerenciar
             {
                 cursor.MoveToFirst();
                 mRetorno.Token = cursor.GetString(2);
+                cursor.Close();
                 var content = new Dictionary<string, object>
                  {
                    {"Token", mRetorno.Token}
@@ -435,6 +439,7 @@ namespace ClassLibrary.Gerenciar
                     return result.Retorno;
                 }
             }
+            cursor.Close();
             return null;
         }
 
@@ -473,9 +478,11 @@ namespace ClassLibrary.Gerenciar
                        {"NIU",cursor.GetString(1)},
                        {"Token",cursor.GetString(2)}
                     };
+                    cursor.Close();
 
                     await serv.DesativaNIU(null, content);
                 }
+                cursor.Close();
             }
             catch (Exception ex)
             {

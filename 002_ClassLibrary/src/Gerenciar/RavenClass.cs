@@ -21,9 +21,9 @@ namespace ClassLibrary.Gerenciar
         }
         public void EnvioErro(Exception ex, Dictionary<string, string> args)
         {
-            // The message holds the exception text and stack trace. The extra data is passed as a
-            // format argument.
-            _client.CaptureException(ex, new SentryMessage(string.Format("{0} # {1}", ex.Message, ex.StackTrace), new object[] { args }), ErrorLevel.Error);
+            // The message holds the exception text and stack trace. The extra data goes with the
+            // event as its extra.
+            _client.CaptureException(ex, new SentryMessage(string.Format("{0} # {1}", ex.Message, ex.StackTrace)), ErrorLevel.Error, extra: args);
         }
     }
 }
