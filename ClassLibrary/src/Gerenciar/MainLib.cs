@@ -42,9 +42,8 @@ namespace ClassLibrary.Gerenciar
         /// the redirect URL is empty. Otherwise it returns a ModelLogin whose Message carries a
         /// Constante code for no connection, a missing NIU or a failure.
         /// </summary>
-        public async Task<ModelLogin> Login(string usuario, string senha, string servicehost, string versapApp, string pushid, bool gravaDatabase, string appid, string idredireciona, string administradora)
+        public async Task<ModelLogin> Login(string usuario, string senha, string servicehost, string versaoApp, string pushid, bool gravaDatabase, string appid, string idredireciona, string administradora)
         {
-            AuxiliarLib auxLib = new AuxiliarLib(context);
             ModelLogin mRetorno = new ModelLogin();
             try
             {
@@ -52,7 +51,7 @@ namespace ClassLibrary.Gerenciar
                 // Runs before the connection check so the first call after install always clears
                 // any stored session, even when offline.
                 ValidaInstalacao(db);
-                if (auxLib.ValidarConexao() == false)
+                if (mAuxiliarLib.ValidarConexao() == false)
                 {
                     mRetorno.Message = Constante.SEM_CONEXAO;
                     return mRetorno;
@@ -101,18 +100,18 @@ namespace ClassLibrary.Gerenciar
                 }
                 //aqui entra o servico redireciona 
                 RedirecionaService<ModelLogin> rd = new RedirecionaService<ModelLogin>(servicehost);
-                var content1 = new Dictionary<string, object>
+                var corpo = new Dictionary<string, object>
                 {
                    {"Id", idredireciona},
-                   {"VersaoAPP",versapApp}
+                   {"VersaoAPP",versaoApp}
                 };
-                var content2 = new Dictionary<string, object>
+                var cabecalhos = new Dictionary<string, object>
                 {
                    {"NIU", result.NIU},
                    {"Token", result.Token}
                 };
                 // This replaces mRetorno, so any earlier Message set on it is discarded.
-                mRetorno = await rd.Redirecionar(content1, content2);
+                mRetorno = await rd.Redirecionar(corpo, cabecalhos);
                 if (mRetorno != null)
                 {
                     Url = mRetorno.URL;
@@ -137,8 +136,7 @@ namespace ClassLibrary.Gerenciar
             }
             catch (Exception ex)
             {
-                var raven = new RavenClass(Constante.RAVENICONDOMINIO);
-                raven.EnvioErro(ex, mAuxiliarLib.ObtemDados());
+                new RavenClass(Constante.RAVENICONDOMINIO).EnvioErro(ex, mAuxiliarLib.ObtemDados());
                 mRetorno.Message = Constante.CATCH;
                 return mRetorno;
             }
@@ -151,7 +149,6 @@ namespace ClassLibrary.Gerenciar
         public async Task<string> AutoLogin(string servicehost, string pushid, Bundle pushData, string versaoApp, string appid, string idredireciona)
         {
             Database db = new Database();
-            AuxiliarLib auxLib = new AuxiliarLib(context);
             ValidaInstalacao(db);
             try
             {
@@ -171,24 +168,24 @@ namespace ClassLibrary.Gerenciar
                 {
                     return Constante.SEM_NIU;
                 }
-                if (auxLib.ValidarConexao() == false)
+                if (mAuxiliarLib.ValidarConexao() == false)
                 {
                     return Constante.SEM_CONEXAO;
                 }
                 await AndroidInfo(mRetorno.NIU, servicehost, pushid);
 
                 RedirecionaService<ModelLogin> rd = new RedirecionaService<ModelLogin>(servicehost);
-                var content1 = new Dictionary<string, object>
+                var corpo = new Dictionary<string, object>
                 {
                    {"Id", idredireciona},
                    {"VersaoAPP",versaoApp}
                 };
-                var content2 = new Dictionary<string, object>
+                var cabecalhos = new Dictionary<string, object>
                 {
                    {"NIU", mRetorno.NIU},
                    {"Token", mRetorno.Token}
                 };
-                var result = await rd.Redirecionar(content1, content2);
+                var result = await rd.Redirecionar(corpo, cabecalhos);
                 if (result == null)
                 {
                     return null;
@@ -230,10 +227,9 @@ namespace ClassLibrary.Gerenciar
                         // This only strips the prefix when the returned URL matches this exact
                         // scheme and host.
                         UrlAutenticada = UrlAutenticada.Replace("http://app.portal.example/Account/Autentica?template=condopro&id=", "");
-                        string url = UrlAutenticada;
                         string recurso = pushData.GetString("Tip");
                         string controle = pushData.GetString("Cont");
-                        return url = "http://app.portal.example/Account/Autentica?template=condopro&id=" + url + "&recurso=" + recurso + "&controle=" + controle;
+                        return "http://app.portal.example/Account/Autentica?template=condopro&id=" + UrlAutenticada + "&recurso=" + recurso + "&controle=" + controle;
                     }
                     return UrlAutenticada;
                 }
@@ -244,8 +240,7 @@ namespace ClassLibrary.Gerenciar
             }
             catch (Exception ex)
             {
-                var raven = new RavenClass(Constante.RAVENICONDOMINIO);
-                raven.EnvioErro(ex, mAuxiliarLib.ObtemDados());
+                new RavenClass(Constante.RAVENICONDOMINIO).EnvioErro(ex, mAuxiliarLib.ObtemDados());
                 return Constante.CATCH;
             }
         }
@@ -311,7 +306,7 @@ namespace ClassLibrary.Gerenciar
         /// values stored, or when the last stored falha flag is true, so a failed send is retried.
         /// Returns true only when that send returned null.
         /// </summary>
-        public async Task<bool> AndroidInfo(string NIU2, string servicehost, string pushid)
+        public async Task<bool> AndroidInfo(string NIU, string servicehost, string pushid)
         {
             ModelAndroidName an = new ModelAndroidName();
             InfoCelularService<RetornoInfoCelular> inf = new InfoCelularService<RetornoInfoCelular>(servicehost);
@@ -328,8 +323,6 @@ namespace ClassLibrary.Gerenciar
             string fabricante = Build.Manufacturer;
             string modelo = Build.Brand;
             string versaoaparelho = Build.Model;
-            string push = pushid;
-            string NIU = NIU2;
 
             string prefso = prefs.GetString("SO", padrao);
             string prefversao = prefs.GetString("versao", padrao);
@@ -342,14 +335,14 @@ namespace ClassLibrary.Gerenciar
 
             // The preffalha term retries a send that the previous attempt recorded as failed; a
             // successful one is not repeated while nothing changed.
-            if (SO != prefso || versao != prefversao || preffabricante != fabricante || prefmodelo != modelo || prefversaoaparelho != versaoaparelho || prefpush != push || prefNIU != NIU || preffalha)
+            if (SO != prefso || versao != prefversao || preffabricante != fabricante || prefmodelo != modelo || prefversaoaparelho != versaoaparelho || prefpush != pushid || prefNIU != NIU || preffalha)
             {
                 editor.PutString("SO", SO);
                 editor.PutString("versao", versao);
                 editor.PutString("fabricante", fabricante);
                 editor.PutString("modelo", modelo);
                 editor.PutString("versaoaparelho", versaoaparelho);
-                editor.PutString("push", push);
+                editor.PutString("push", pushid);
                 editor.PutString("NIU", NIU);
                 editor.PutBoolean("falha", falha);
                 // Commit writes synchronously. The Apply that follows writes the same edits again.
@@ -359,8 +352,8 @@ namespace ClassLibrary.Gerenciar
                 mCel.fabricante = fabricante;
                 mCel.modelo = modelo;
                 mCel.versaoaparelho = versaoaparelho;
-                mCel.Push = push;
-                headerInfo.NIU = NIU2;
+                mCel.Push = pushid;
+                headerInfo.NIU = NIU;
                 // Exceptions from this call are not caught here. Login and AutoLogin catch them
                 // and report them.
                 var result = await inf.InformacaoCel(mCel.parametros(), headerInfo.headers());
@@ -384,7 +377,6 @@ namespace ClassLibrary.Gerenciar
         public async Task<string> LembrarSenha(string email, string url, string appid, string codAdministradora)
         {
             EmailService<ModelEmail> em = new EmailService<ModelEmail>(url);
-            AuxiliarLib auxLib = new AuxiliarLib(context);
             try
             {
                 var content = new Dictionary<string, object>
@@ -394,10 +386,8 @@ namespace ClassLibrary.Gerenciar
                    { "Administradora", codAdministradora}
                 };
                 var result = await em.LembrarSenha(content, null);
-                bool envio = false;
                 if (result.enviados > 0)
                 {
-                    envio = true;
                     return Constante.RECEBERA_EMAIL;
                 }
                 else
@@ -407,8 +397,7 @@ namespace ClassLibrary.Gerenciar
             }
             catch (Exception ex)
             {
-                var raven = new RavenClass(Constante.RAVENICONDOMINIO);
-                raven.EnvioErro(ex, mAuxiliarLib.ObtemDados());
+                new RavenClass(Constante.RAVENICONDOMINIO).EnvioErro(ex, mAuxiliarLib.ObtemDados());
                 return Constante.CATCH;
             }
         }
@@ -449,9 +438,7 @@ namespace ClassLibrary.Gerenciar
         /// </summary>
         public ModelDadosCondominio.ListaDominiosAthos ListaDominios()
         {
-            var urlListaDominios = Constante.URL_LISTA_DOMINIOS;
-
-            var resultado = new ConsumoApi().Request(urlListaDominios, RestSharp.Method.GET);
+            var resultado = new ConsumoApi().Request(Constante.URL_LISTA_DOMINIOS, RestSharp.Method.GET);
 
             return  JsonConvert.DeserializeObject<ModelDadosCondominio.ListaDominiosAthos>(resultado);
         }
@@ -463,7 +450,6 @@ namespace ClassLibrary.Gerenciar
         /// </summary>
         public async Task InativarNIU()
         {
-            AuxiliarLib auxLib = new AuxiliarLib(context);
             try
             {
                 Database db = new Database();
@@ -486,8 +472,7 @@ namespace ClassLibrary.Gerenciar
             }
             catch (Exception ex)
             {
-                var raven = new RavenClass(Constante.RAVENCONDOPRO);
-                raven.EnvioErro(ex, auxLib.ObtemDados());
+                new RavenClass(Constante.RAVENCONDOPRO).EnvioErro(ex, mAuxiliarLib.ObtemDados());
             }
         }
         /// <summary>
@@ -495,7 +480,6 @@ namespace ClassLibrary.Gerenciar
         /// </summary>
         public async Task<bool> ConfereAvaliacao(string niu)
         {
-            AuxiliarLib auxLib = new AuxiliarLib(context);
             try
             {
                 var content = new Dictionary<string, object>
@@ -508,8 +492,7 @@ namespace ClassLibrary.Gerenciar
             }
             catch (Exception ex)
             {
-                var raven = new RavenClass(Constante.RAVENCONDOPRO);
-                raven.EnvioErro(ex, auxLib.ObtemDados());
+                new RavenClass(Constante.RAVENCONDOPRO).EnvioErro(ex, mAuxiliarLib.ObtemDados());
                 return false;
             }
         }
@@ -534,7 +517,6 @@ namespace ClassLibrary.Gerenciar
         /// </summary>
         public async void AvaliarApp(string niu, string status, DateTime proximaDataExibicao)
         {
-            AuxiliarLib auxLib = new AuxiliarLib(context);
             try
             {
                 var content = new Dictionary<string, object>
@@ -550,8 +532,7 @@ namespace ClassLibrary.Gerenciar
             }
             catch (Exception ex)
             {
-                var raven = new RavenClass(Constante.RAVENCONDOPRO);
-                raven.EnvioErro(ex, auxLib.ObtemDados());
+                new RavenClass(Constante.RAVENCONDOPRO).EnvioErro(ex, mAuxiliarLib.ObtemDados());
             }
         }
 
