@@ -22,12 +22,12 @@ namespace Landevo.ClassActivity
     public class Auxiliar
     {
         Context context;
-        AuxiliarLib AuxiliarLib;
+        AuxiliarLib auxLib;
         MainLib mainLib;
         public Auxiliar(Context context)
         {
             this.context = context;
-            AuxiliarLib = new AuxiliarLib(context);
+            auxLib = new AuxiliarLib(context);
         }
 
         public void ChamarErrorConexao(string url)
@@ -106,7 +106,7 @@ namespace Landevo.ClassActivity
             {
                 // Any failure while building or showing the dialog is reported to RavenClass and
                 // not rethrown.
-                new RavenClass(Constante.RAVENICONDOMINIO).EnvioErro(ex, AuxiliarLib.ObtemDados());
+                new RavenClass(Constante.RAVENICONDOMINIO).EnvioErro(ex, auxLib.ObtemDados());
             }
         }
 
@@ -139,7 +139,7 @@ namespace Landevo.ClassActivity
             }
             catch (Exception ex)
             {
-                new RavenClass(Constante.RAVENCONDOPRO).EnvioErro(ex, AuxiliarLib.ObtemDados());
+                new RavenClass(Constante.RAVENCONDOPRO).EnvioErro(ex, auxLib.ObtemDados());
             }
         }
 

@@ -31,8 +31,7 @@ namespace Landevo.ClassActivity
             tenta = FindViewById<Button>(Resource.Id.tentenovamente);
 
             // A missing extra becomes "", which is not "Login", so the retry goes to the web view.
-            var url = Intent.GetStringExtra("URL") ?? "";
-            urlRecarrega = url;
+            urlRecarrega = Intent.GetStringExtra("URL") ?? "";
 
             aux = new Auxiliar(this);
             auxLib = new AuxiliarLib(this);
@@ -56,11 +55,11 @@ namespace Landevo.ClassActivity
 
                 if (urlRecarrega == "Login")
                 {
-aux.ChamarLogin();
+                    aux.ChamarLogin();
                 }
                 else
                 {
-aux.ChamarWebApp(urlRecarrega);
+                    aux.ChamarWebApp(urlRecarrega);
                 }
 
                 // Finishes only after the next screen has been started.
@@ -70,8 +69,7 @@ aux.ChamarWebApp(urlRecarrega);
             catch (ArgumentNullException ex)
             {
 
-                ClassLibrary.Gerenciar.RavenClass Rc = new ClassLibrary.Gerenciar.RavenClass(Constante.RAVENCONDOPRO);
-                Rc.EnvioErro(ex, auxLib.ObtemDados());
+                new RavenClass(Constante.RAVENCONDOPRO).EnvioErro(ex, auxLib.ObtemDados());
 
             }
 

@@ -56,8 +56,8 @@ namespace Landevo.ClassActivity
 
             // The adapter receives DadosListFAQ rather than the List, so the entries are copied
             // into it first.
-            foreach (ModelFAQ objects in data) {
-                mListItems.Add(objects);
+            foreach (ModelFAQ item in data) {
+                mListItems.Add(item);
             }
 
             // This vertical, non-reversed manager replaces the one assigned above and is the one

@@ -118,13 +118,9 @@ namespace Landevo.ClassActivity
 
                 string email = etEmail.Text;
 
-                string mRetorno;
-
                 // The reply is a string compared against the Constante messages below. An empty
                 // reply means the HTTP call returned nothing.
-                string result = await mainLib.LembrarSenha(email, servicehost, Constante.APPIDCONDOPRO, GetString(Resource.String.Environment));
-                
-                mRetorno = result;
+                string mRetorno = await mainLib.LembrarSenha(email, servicehost, Constante.APPIDCONDOPRO, GetString(Resource.String.Environment));
 
                 if (string.IsNullOrEmpty(mRetorno))
                 {
@@ -166,7 +162,7 @@ namespace Landevo.ClassActivity
                 // Any exception opens the connection-error screen, reports the error to
                 // RavenClass, and closes this form.
                 aux.ChamarErrorConexao(login);
-                new ClassLibrary.Gerenciar.RavenClass(Constante.RAVENCONDOPRO).EnvioErro(ex, auxLib.ObtemDados());
+                new RavenClass(Constante.RAVENCONDOPRO).EnvioErro(ex, auxLib.ObtemDados());
                 this.Finish();
             }
         }

@@ -32,7 +32,7 @@ namespace Landevo.ClassActivity
         private Button btnEntra;
         private Button btnEsqueci;
         private Button btnFAQ;
-        private Button isDesenv;
+        private Button btnAmbiente;
         private EditText txUsuario;
         private EditText txSenha;
         private ProgressBar progressBar;
@@ -112,7 +112,7 @@ namespace Landevo.ClassActivity
             btnEsqueci = FindViewById<Button>(Resource.Id.btnEsqueci);
             btnFAQ = FindViewById<Button>(Resource.Id.btnFAQ);
             btnEntra = FindViewById<Button>(Resource.Id.btnEntrar);
-            isDesenv = FindViewById<Button>(Resource.Id.teste1);
+            btnAmbiente = FindViewById<Button>(Resource.Id.teste1);
             txSenha.EditorAction += Pronto;
             progressBar = FindViewById<ProgressBar>(Resource.Id.progressBar);
 
@@ -131,15 +131,15 @@ namespace Landevo.ClassActivity
                 FAQ();
             };
 
-            isDesenv.Click += (e, a) =>
+            btnAmbiente.Click += (e, a) =>
             {
                 Desenvolvimento();
             };
 
             // The server switch is hidden by default so users cannot change servers.
-            isDesenv.Visibility = ViewStates.Gone;
+            btnAmbiente.Visibility = ViewStates.Gone;
 
-            Console.WriteLine($"DEBUG is not defined"); 
+            Console.WriteLine("DEBUG is not defined");
         }
         #endregion
 
@@ -214,19 +214,19 @@ namespace Landevo.ClassActivity
         private void Desenvolvimento()
         {
             // The button starts hidden, so this toggle is reachable only if the button is made
-            // visible. The first press switches to the development hosts unless the button text is
-            // already "producao", and in that mode login results are not written to the local
-            // database.
-            if (isDesenv.Text == "producao")
+            // visible. A press while the button text is "producao" switches to the development
+            // hosts, and in that mode login results are not written to the local database; any
+            // other text switches back to production.
+            if (btnAmbiente.Text == "producao")
             {
-                isDesenv.Text = "desenv";
+                btnAmbiente.Text = "desenv";
                 apphost = Constante.URL_APP_HOST_DESENV;
                 servicehost = Constante.URL_SERVICO_HOST_DESENV;
                 gravaDatabase = false;
             }
             else
             {
-                isDesenv.Text = "producao";
+                btnAmbiente.Text = "producao";
                 apphost = Constante.URL_APP_HOST;
                 servicehost = Constante.URL_SERVICO_HOST;
                 gravaDatabase = true;
