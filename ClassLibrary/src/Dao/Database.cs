@@ -133,13 +133,13 @@ namespace ClassLibrary.Dao
                 sqldb_query = "UPDATE Autologin SET NIU = ?, Token = ?, TokenRefresh = ?, errorCode = ?, message = ?, status = ?, id = ? WHERE _IdBanco = ?;";
                 sqldb.ExecSQL(sqldb_query, new Java.Lang.Object[]
                 {
-                    Convert.ToString(mretorno.NIU) ?? string.Empty,
-                    Convert.ToString(mretorno.Token) ?? string.Empty,
-                    Convert.ToString(mretorno.TokenRefresh) ?? string.Empty,
-                    Convert.ToString(mretorno.errorCode) ?? string.Empty,
-                    Convert.ToString(mretorno.Message) ?? string.Empty,
-                    Convert.ToString(mretorno.Status) ?? string.Empty,
-                    Convert.ToString(mretorno.Id) ?? string.Empty,
+                    mretorno.NIU ?? string.Empty,
+                    mretorno.Token ?? string.Empty,
+                    mretorno.TokenRefresh ?? string.Empty,
+                    mretorno.errorCode ?? string.Empty,
+                    mretorno.Message ?? string.Empty,
+                    mretorno.Status.ToString(),
+                    mretorno.Id ?? string.Empty,
                     mretorno.IDBanco.ToString()
                 });
                 sqldb_mensagem = "Registro (" + mretorno.IDBanco.ToString() + ") alterado com sucesso!";
